@@ -61,6 +61,12 @@ namespace CertManEX_Install
             void SetPath([MarshalAs(UnmanagedType.LPWStr)] string pszFile);
         }
 
+        //The shell's link object (CLSID_ShellLink)
+        [ComImport, Guid("00021401-0000-0000-C000-000000000046")]
+        internal class ShellLink
+        {
+        }
+
         [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown),
         Guid("45e2b4ae-b1c3-11d0-b92f-00a0c90312e1")]
         interface IShellLinkDataList
