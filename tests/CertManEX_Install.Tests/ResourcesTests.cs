@@ -1,0 +1,23 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace CertManEX_Install.Tests
+{
+    public class ResourcesTests
+    {
+        //What Install extracts is the payload byte for byte; the EULA page loads RTF
+        [Fact]
+        public void Resources_HoldPayloadAndEula()
+        {
+            string sPayload = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "stubs", "payload");
+
+            Assert.Equal(File.ReadAllBytes(Path.Combine(sPayload, "CertManEX.exe")), Properties.Resources.CertManEX_exe);
+            Assert.Equal(File.ReadAllBytes(Path.Combine(sPayload, "uninstall.exe")), Properties.Resources.uninstall_exe);
+            Assert.Equal(File.ReadAllBytes(Path.Combine(sPayload, "manual.pdf")), Properties.Resources.manual_pdf);
+            Assert.Equal(File.ReadAllBytes(Path.Combine(sPayload, "SysQuery.dll")), Properties.Resources.SysQuery_dll);
+            Assert.Equal(File.ReadAllBytes(Path.Combine(sPayload, "README")), Properties.Resources.README);
+            Assert.StartsWith(@"{\rtf", Properties.Resources.eula_rtf);
+        }
+    }
+}
