@@ -1,5 +1,9 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Resources;
 using Xunit;
 
 namespace CertManEX_Install.Tests
@@ -18,6 +22,17 @@ namespace CertManEX_Install.Tests
             Assert.Equal(File.ReadAllBytes(Path.Combine(sPayload, "SysQuery.dll")), Properties.Resources.SysQuery_dll);
             Assert.Equal(File.ReadAllBytes(Path.Combine(sPayload, "README")), Properties.Resources.README);
             Assert.StartsWith(@"{\rtf", Properties.Resources.eula_rtf);
+        }
+
+        //App.xaml's StartupUri "../ProjectFiles/Forms/MainWindow.xaml" asks for this compiled page
+        [Fact]
+        public void StartupPage_IsCompiledWhereAppLooks()
+        {
+            Assembly pAssembly = typeof(Gutil).Assembly;
+            using (ResourceReader pReader = new ResourceReader(pAssembly.GetManifestResourceStream("CertManEX_Install.g.resources")))
+            {
+                Assert.Contains("projectfiles/forms/mainwindow.baml", pReader.Cast<DictionaryEntry>().Select(e => (string)e.Key));
+            }
         }
     }
 }
