@@ -40,7 +40,7 @@ namespace CertManEX_Install
             Data_t pData = new Data_t();
 
             pData.sMessage = sMessage;
-            pData.iMSG = 1;
+            pData.iMSG = Const.WM_PROGRESSBAR;
 
             pMainWindow.Dispatcher.BeginInvoke(new PostFormQueue(pMainWindow.OnMessage), pData);//
 
@@ -69,7 +69,7 @@ namespace CertManEX_Install
             Data_t pData = new Data_t();
 
             pData.sMessage = sStatusMessage;
-            pData.iMSG = 1;
+            pData.iMSG = Const.WM_PROGRESSBAR;
 
             pMainWindow.Dispatcher.BeginInvoke(new PostFormQueue(pMainWindow.OnMessage), pData);//
 
@@ -183,7 +183,7 @@ namespace CertManEX_Install
             Data_t pData = new Data_t();
 
             pData.sMessage = "Finished";
-            pData.iMSG = 2;
+            pData.iMSG = Const.WM_FINISHED;
 
             pMainWindow.Dispatcher.BeginInvoke(new PostFormQueue(pMainWindow.OnMessage), pData);//
 
