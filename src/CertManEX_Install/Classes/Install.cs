@@ -49,17 +49,17 @@ namespace CertManEX_Install
 
         private void UninstallRegistry(Options_t pOptions)
         {
-            string HCU = "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\CertManEX";
+            string sUninstallKey = "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\CertManEX";
 
-            Gutil.WriteREG_SZ("HKEY_LOCAL_MACHINE", HCU, "DisplayIcon", pOptions.sInstallDirectory + "CertManEX.exe");
-            Gutil.WriteREG_SZ("HKEY_LOCAL_MACHINE", HCU, "InstallLocation", pOptions.sInstallDirectory);
-            Gutil.WriteREG_SZ("HKEY_LOCAL_MACHINE", HCU, "DisplayName", "CertManEX");
-            Gutil.WriteREG_SZ("HKEY_LOCAL_MACHINE", HCU, "DisplayVersion", Assembly.GetExecutingAssembly().GetName().Version.ToString());
-            Gutil.WriteREG_SZ("HKEY_LOCAL_MACHINE", HCU, "Publisher", "Sample Vendor Inc");
-            Gutil.WriteREG_SZ("HKEY_LOCAL_MACHINE", HCU, "UninstallString", pOptions.sInstallDirectory + "uninstall.exe");
-            Gutil.WriteREG_SZ("HKEY_LOCAL_MACHINE", HCU, "URLInfoAbout", "http://samplevendor.example");
-            Gutil.WriteInteger("HKEY_LOCAL_MACHINE", HCU, "NoModify", 1);
-            Gutil.WriteInteger("HKEY_LOCAL_MACHINE", HCU, "NoRepair", 1);
+            Gutil.WriteREG_SZ("HKEY_LOCAL_MACHINE", sUninstallKey, "DisplayIcon", pOptions.sInstallDirectory + "CertManEX.exe");
+            Gutil.WriteREG_SZ("HKEY_LOCAL_MACHINE", sUninstallKey, "InstallLocation", pOptions.sInstallDirectory);
+            Gutil.WriteREG_SZ("HKEY_LOCAL_MACHINE", sUninstallKey, "DisplayName", "CertManEX");
+            Gutil.WriteREG_SZ("HKEY_LOCAL_MACHINE", sUninstallKey, "DisplayVersion", Assembly.GetExecutingAssembly().GetName().Version.ToString());
+            Gutil.WriteREG_SZ("HKEY_LOCAL_MACHINE", sUninstallKey, "Publisher", "Sample Vendor Inc");
+            Gutil.WriteREG_SZ("HKEY_LOCAL_MACHINE", sUninstallKey, "UninstallString", pOptions.sInstallDirectory + "uninstall.exe");
+            Gutil.WriteREG_SZ("HKEY_LOCAL_MACHINE", sUninstallKey, "URLInfoAbout", "http://samplevendor.example");
+            Gutil.WriteInteger("HKEY_LOCAL_MACHINE", sUninstallKey, "NoModify", 1);
+            Gutil.WriteInteger("HKEY_LOCAL_MACHINE", sUninstallKey, "NoRepair", 1);
         }
 
       
