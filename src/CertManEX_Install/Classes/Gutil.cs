@@ -85,7 +85,7 @@ namespace CertManEX_Install
         static public string ReplaceStr(string SourceStr, string Occurrence, string Replacewith)
         {
 
-            for(int pos = SourceStr.IndexOf(Occurrence); pos != -1;
+            for(int pos = SourceStr.IndexOf(Occurrence); pos != Const.NPOS;
                 pos = SourceStr.IndexOf(Occurrence, pos + Replacewith.Length))
             {
                 SourceStr = SourceStr.Remove(pos, Occurrence.Length);
@@ -115,7 +115,7 @@ namespace CertManEX_Install
         {
             int pos = SourceStr.IndexOf(sRemove);
 
-            if (pos != -1) //found it
+            if (pos != Const.NPOS) //found it
             {
                 SourceStr = SourceStr.Remove(pos);
             }
@@ -129,7 +129,7 @@ namespace CertManEX_Install
         {
             int pos = sStr.LastIndexOf(".");
 
-            if(pos != -1)
+            if(pos != Const.NPOS)
             {
                 sStr = sStr.Substring(pos);
                 sStr = sStr.ToUpper();
