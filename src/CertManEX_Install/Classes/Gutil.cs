@@ -253,7 +253,7 @@ namespace CertManEX_Install
             {
 
 
-                return sStr = sStr + sChar;
+                return sStr + sChar;
             }
         }
 
@@ -338,7 +338,7 @@ namespace CertManEX_Install
         }
         public static int RuntimeCheck()
         {
-            SubjectAlternativeNameBuilder EmailChecker = new SubjectAlternativeNameBuilder();
+            new SubjectAlternativeNameBuilder();//only in .NET 4.7.2 and later
             return 0;
         }
         public static bool VerifyRuntime()
